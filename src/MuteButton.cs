@@ -1,6 +1,7 @@
 /*
  * Shows and switches the mute state on a button. Awake reads the saved "Mute" flag, sets the
- * button sprite and passes the state to SoundManager, and ToggleMute flips both.
+ * button sprite and passes the state to SoundManager, and ToggleMute flips both and saves the new
+ * state, so the choice lasts across launches.
  * SoundManager.instance must exist before this Awake runs.
  */
 using System;
@@ -31,13 +32,11 @@ public class MuteButton : MonoBehaviour
         {
             GetComponent<Image>().sprite = Muted;
             SoundManager.instance.Mute();
-            PlayerPrefs.SetInt("Mute", 0);
         }
         else
         {
             GetComponent<Image>().sprite = NotMuted;
             SoundManager.instance.UnMute();
-            PlayerPrefs.SetInt("Mute", 1);
         }
     }
 
@@ -51,7 +50,7 @@ public class MuteButton : MonoBehaviour
             muted = true;
             GetComponent<Image>().sprite = Muted;
             SoundManager.instance.Mute();
-
+            PlayerPrefs.SetInt("Mute", 1);
         }
         else
         {
@@ -60,6 +59,7 @@ public class MuteButton : MonoBehaviour
 
             GetComponent<Image>().sprite = NotMuted;
             SoundManager.instance.UnMute();
+            PlayerPrefs.SetInt("Mute", 0);
         }
     }
 
