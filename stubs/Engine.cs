@@ -45,7 +45,10 @@ namespace UnityEngine
             var copy = original.CloneTree(null);
             copy.transform.position = position;
             copy.transform.rotation = rotation;
-            World.Activate(copy, copy.activeInHierarchy);
+            if (copy.activeInHierarchy)
+            {
+                World.Activate(copy, true);
+            }
             return copy;
         }
 
@@ -55,7 +58,10 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Transform parent)
         {
             var copy = original.CloneTree(parent);
-            World.Activate(copy, copy.activeInHierarchy);
+            if (copy.activeInHierarchy)
+            {
+                World.Activate(copy, true);
+            }
             return copy;
         }
 
@@ -204,8 +210,6 @@ namespace UnityEngine
         /// </summary>
         internal GameObject CloneTree(Transform parent)
         {
-            bool loading = World.loading;
-            World.loading = true;
             var copy = new GameObject(name + "(Clone)", transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes) { tag = tag, active = active };
             copy.transform.Attach(parent);
             copy.transform.localPosition = transform.localPosition;
@@ -233,7 +237,6 @@ namespace UnityEngine
             {
                 child.gameObject.CloneTree(copy.transform);
             }
-            World.loading = loading;
             return copy;
         }
 
