@@ -43,6 +43,7 @@ public class AdManager : MonoBehaviour
         if (admob.Admob.Instance().isInterstitialReady())
         {
             admob.Admob.Instance().showInterstitial();
+            admob.Admob.Instance().loadInterstitial();
         }
     }
 

@@ -132,7 +132,11 @@ public class LevelGenerator : MonoBehaviour
             dragPanels.Clear();
         }
 
-        MakeBlock(startIndexX, startIndexY, new Color(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)));
+        if (Tiles[startIndexX, startIndexY].GetComponent<Tile>().Visible)
+        {
+            MakeBlock(startIndexX, startIndexY, new Color(UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f)));
+        }
+        FindEmptyPlace();
         Debug.Log(colors[currentColor]);
     }
 

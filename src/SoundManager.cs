@@ -24,6 +24,7 @@ public class SoundManager : MonoBehaviour
         }
 
         DontDestroyOnLoad(gameObject);
+        audio = GetComponent<AudioSource>();
 
         // Without a saved "Mute" value, Muted keeps the value set in the Inspector.
         if (PlayerPrefs.HasKey("Mute"))
@@ -53,7 +54,6 @@ public class SoundManager : MonoBehaviour
     }
     private void Start()
     {
-        audio = GetComponent<AudioSource>();
 
 
     }

@@ -1,6 +1,6 @@
 // Plain stand-ins for the two ad services, with no network: Unity Ads' rewarded video, which always
-// plays to the end, and AdMob's banner and interstitial. What they show is a line "[ad] ..." on
-// standard output.
+// plays to the end, and AdMob's banner and interstitial, which is used up when shown until it is
+// loaded again. What they show is a line "[ad] ..." on standard output.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -84,6 +84,7 @@ namespace admob
         public void showInterstitial()
         {
             Console.WriteLine("[ad] interstitial");
+            interstitialLoaded = false;
         }
 
         public void showBannerRelative(AdSize size, AdPosition position, int marginY, string instanceName)

@@ -306,17 +306,17 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void InterstitialComesWithTheFifthCompletedLevel()
+    public void InterstitialComesWithEveryFifthCompletedLevel()
     {
         Launch();
         Run("tap Play", "tap Level1");
-        for (int completed = 1; completed <= 5; completed++)
+        for (int completed = 1; completed <= 10; completed++)
         {
             while (!On("LevelCompleted"))
             {
                 Run("key space");
             }
-            Assert.Equal(completed == 5 ? 1 : 0, Count("[ad] interstitial"));
+            Assert.Equal(completed / 5, Count("[ad] interstitial"));
             Run("tap Replay");
         }
     }
@@ -349,6 +349,16 @@ public class GameTests : IDisposable
         Run("tap Play");
         Assert.Equal("NotMuted", scene.Find("Mute").GetComponent<Image>().sprite.name);
         Assert.Equal(1, Count("[sound] ButtonClick"));
+
+        // A mute button that is on when the scene loads wakes before any Start has run.
+        Run("tap Back", "tap Mute");
+        World.Launch();
+        World.Load(() =>
+        {
+            new GameObject("SoundManager", typeof(SoundManager));
+            new GameObject("Mute", typeof(Image), typeof(MuteButton));
+        });
+        Assert.True(Object.FindObjectsOfType<AudioSource>(true).Single().mute);
     }
 
     [Fact]
@@ -422,6 +432,21 @@ public class GameTests : IDisposable
         var pieceTiles = board.GetComponent<Level>().dragPanels.SelectMany(p => p.tiles).Select(t => t.GetComponent<DragTile>().CorrectTile).ToList();
         Assert.All(slots, slot => Assert.Equal(slot.Visible ? 1 : 0, pieceTiles.Count(t => t == slot)));
         Assert.Equal(pieces.transform.childCount, board.GetComponent<Level>().dragPanels.Count);
+
+        // Seed 1 starts the first piece on the hidden slot; with seed 0 it runs into a corner short
+        // of its size.
+        foreach (var (seed, min, max) in new[] { (1, 2, 4), (0, 4, 8) })
+        {
+            generator.ClearAllValues();
+            (generator.MinTile, generator.MaxTile) = (min, max);
+            Random.InitState(seed);
+            generator.Generate();
+            slots[0].Visible = false;
+            generator.UpdateTiles();
+            generator.BuildBlocks();
+            pieceTiles = board.GetComponent<Level>().dragPanels.SelectMany(p => p.tiles).Select(t => t.GetComponent<DragTile>().CorrectTile).ToList();
+            Assert.All(slots, slot => Assert.Equal(slot.Visible ? 1 : 0, pieceTiles.Count(t => t == slot)));
+        }
 
         generator.ClearAllValues();
         Assert.Equal(0, board.transform.childCount);
