@@ -41,10 +41,10 @@ public class MovePanel : MonoBehaviour
         // Offsets come from Screen.height with integer division. With a height of 1920, UP and
         // RIGHT give 960, LEFT gives -960 and DOWN gives -1920; the other axis keeps the panel's
         // own position.
-        Sides[0] = new Vector2(offsetX, (float)(Screen.height - Screen.height / 2));
-        Sides[1] = new Vector2((float)(Screen.height - Screen.height / 2), offsetY);
-        Sides[2] = new Vector2(offsetX, (float)((-Screen.height - Screen.height) / 2));
-        Sides[3] = new Vector2((float)(-(Screen.height - Screen.height / 2)), offsetY);
+        Sides[0] = new Vector2(offsetX, Screen.height - Screen.height / 2);
+        Sides[1] = new Vector2(Screen.height - Screen.height / 2, offsetY);
+        Sides[2] = new Vector2(offsetX, (-Screen.height - Screen.height) / 2);
+        Sides[3] = new Vector2(-(Screen.height - Screen.height / 2), offsetY);
 
         switch (WhereToMoveFrom)
         {
