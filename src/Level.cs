@@ -34,7 +34,7 @@ public class Level : MonoBehaviour
         {
             if (dragPanel.CheckIfPlacedInCorrectSpot() == false)
             {
-                SoundManager.instance.PlayHit();
+                SoundManager.instance.PlayHint();
                 dragPanel.PlaceHint();
                 break;
             }

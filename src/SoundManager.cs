@@ -72,7 +72,7 @@ public class SoundManager : MonoBehaviour
         audio.PlayOneShot(PickUpTile, .15f);
     }
 
-    public void PlayHit()
+    public void PlayHint()
     {
         audio.PlayOneShot(Hint, .3f);
     }
