@@ -75,16 +75,16 @@ public class Level : MonoBehaviour
         }
     }
 
-    IEnumerator WaitRb()
+    IEnumerator DropTilesAndFinishLevel()
     {
 
         foreach (var panel in dragPanels)
         {
-            foreach (var pscript in panel.tiles)
+            foreach (var tile in panel.tiles)
             {
                 SoundManager.instance.PlayPickUpTile();
                 yield return new WaitForSeconds(.1f);
-                pscript.GetComponent<DragTile>().LevelCompleted = true;
+                tile.GetComponent<DragTile>().LevelCompleted = true;
             }
         }
 
@@ -101,6 +101,6 @@ public class Level : MonoBehaviour
     {
 
         MenuManager.instance.HideInGamePanel();
-        StartCoroutine(WaitRb());
+        StartCoroutine(DropTilesAndFinishLevel());
     }
 }
