@@ -22,7 +22,7 @@ public class LevelController : MonoBehaviour
     public Text CurrentLevelText;
 
     public bool isDragging { get; set; }
-    int addCounter = 0;
+    int adCounter = 0;
     private void Awake()
     {
         isDragging = false;
@@ -82,11 +82,11 @@ public class LevelController : MonoBehaviour
         // The counter lasts only for this session. Calls one to four only count, and the fifth
         // shows the interstitial and sets the counter back to 0, so an ad comes every fifth
         // completed level.
-        addCounter++;
-        if (addCounter > 4)
+        adCounter++;
+        if (adCounter > 4)
         {
             AdManager.Instance.ShowInterstitial();
-            addCounter = 0;
+            adCounter = 0;
         }
         MenuManager.instance.ShowNextLevelPanel();
         HideLastLevel();
