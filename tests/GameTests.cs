@@ -1,4 +1,4 @@
-// One test for each job of shared/jobs.md, played through the scene that example/ builds and its
+// One test for each job the game offers, played through the scene that example/ builds and its
 // commands, with what a player sees or what is saved checked. Each launch starts from an empty world
 // with this test's own PlayerPrefs file; a relaunch keeps the file.
 using System;
