@@ -21,7 +21,7 @@ public class CloudSpawner : MonoBehaviour
     private void SpawnCloud()
     {
         Vector3 location = this.transform.position + new Vector3(0, Random.Range(MaxHeight, MinHeight), 0);
-        GameObject cloud = Instantiate(CloudPrefabs[Random.Range(0, CloudPrefabs.Count)], location, this.transform.rotation);
+        Instantiate(CloudPrefabs[Random.Range(0, CloudPrefabs.Count)], location, this.transform.rotation);
     }
 
     // Update is called once per frame

@@ -137,8 +137,7 @@ public class DragPanel : MonoBehaviour
         bool returnBool = true;
         foreach (var tile in tiles)
         {
-            DragTile t = tile.GetComponent<DragTile>();
-            if (t.IsPlaced)
+            if (tile.GetComponent<DragTile>().IsPlaced)
             {
                 continue;
             }

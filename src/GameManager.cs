@@ -72,8 +72,7 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            Int64 dailyTemp = Convert.ToInt64(PlayerPrefs.GetString(KEY_LASTSTARTEDDATE));
-            lastDate = DateTime.FromBinary(dailyTemp);
+            lastDate = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(KEY_LASTSTARTEDDATE)));
         }
 
         if (!PlayerPrefs.HasKey(KEY_DAILYCOMBO))
