@@ -419,6 +419,11 @@ public class GameTests : IDisposable
         Random.InitState(2);
         generator.Generate();
         var slots = board.GetComponent<Level>().tiles;
+        void EachVisibleSlotHasOnePieceTile()
+        {
+            var pieceTiles = board.GetComponent<Level>().dragPanels.SelectMany(p => p.tiles).Select(t => t.GetComponent<DragTile>().CorrectTile).ToList();
+            Assert.All(slots, slot => Assert.Equal(slot.Visible ? 1 : 0, pieceTiles.Count(t => t == slot)));
+        }
         Assert.Equal(12, board.transform.childCount);
         Assert.Equal(new Vector3(1 * .55f, 2 * .55f, 0), slots[1 * 3 + 2].transform.position);
 
@@ -429,8 +434,7 @@ public class GameTests : IDisposable
         Assert.True(slots[1].GetComponent<SpriteRenderer>().enabled);
 
         generator.BuildBlocks();
-        var pieceTiles = board.GetComponent<Level>().dragPanels.SelectMany(p => p.tiles).Select(t => t.GetComponent<DragTile>().CorrectTile).ToList();
-        Assert.All(slots, slot => Assert.Equal(slot.Visible ? 1 : 0, pieceTiles.Count(t => t == slot)));
+        EachVisibleSlotHasOnePieceTile();
         Assert.Equal(pieces.transform.childCount, board.GetComponent<Level>().dragPanels.Count);
 
         // Seed 1 starts the first piece on the hidden slot; with seed 0 it runs into a corner short
@@ -444,8 +448,7 @@ public class GameTests : IDisposable
             slots[0].Visible = false;
             generator.UpdateTiles();
             generator.BuildBlocks();
-            pieceTiles = board.GetComponent<Level>().dragPanels.SelectMany(p => p.tiles).Select(t => t.GetComponent<DragTile>().CorrectTile).ToList();
-            Assert.All(slots, slot => Assert.Equal(slot.Visible ? 1 : 0, pieceTiles.Count(t => t == slot)));
+            EachVisibleSlotHasOnePieceTile();
         }
 
         generator.ClearAllValues();
